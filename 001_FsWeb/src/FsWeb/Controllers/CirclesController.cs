@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Web.Http;
+using CirclePackingFullFs;
+using Microsoft.FSharp.Collections;
+using Packing.Internal;
+
+namespace FsWeb.Controllers
+{
+    public class CirclesController : ApiController
+    {
+        public IEnumerable<Circle> Get(double rad, int steps)
+        {
+            return (IEnumerable<Circle>)ListModule.Map<Tuple<Tuple<double, double, double>, int>, Circle>(
+                new CircleFactory.CircleMapper(), Packer.ApollonianGasket(rad, steps));
+        }
+    }
+}

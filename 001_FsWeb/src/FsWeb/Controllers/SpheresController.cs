@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Web.Http;
+using Microsoft.FSharp.Collections;
+using Packing.Internal;
+
+namespace FsWeb.Controllers
+{
+    public class SpheresController : ApiController
+    {
+        public IEnumerable<Sphere> Get(double rad, int steps)
+        {
+            return (IEnumerable<Sphere>)ListModule.Map<Tuple<Tuple<double, double, double, double>, int>, Sphere>(
+                new SphereFactory.SphereMapper(rad), SpherePackingInversionFs.Packer.ApollonianGasket(steps, 0.01, false));
+        }
+    }
+}
