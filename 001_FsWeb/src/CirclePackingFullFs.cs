@@ -175,6 +175,36 @@ public static class CirclePackingFullFs
         return ListModule.Append(ap, ListModule.Append(ap2, ListModule.Append(ap3, afterA)));
     }
 
+    public class Packer
+    {
+        /// <summary>
+        /// The gasket inside the enclosing circle of radius outerRad centred at (outerRad, outerRad),
+        /// which is not returned: three equal inner circles tagged steps, the circle between them
+        /// tagged steps−1, then every gap filled with steps−1. Placed so that the fixed root branches
+        /// of the gap functions pick the circle inside each gap.
+        /// </summary>
+        public static CircleList ApollonianGasket(double outerRad, int steps)
+        {
+            double k0 = -1.0 / outerRad;
+            double k = (1.0 + 2.0 / Math.Sqrt(3.0)) / outerRad;
+            double d = outerRad - 1.0 / k;
+            double dx = d * Math.Sqrt(3.0) / 2.0;
+            Tuple<double, double, double> top = Tuple.Create(outerRad, outerRad + d, k);
+            Tuple<double, double, double> left = Tuple.Create(outerRad - dx, outerRad - d / 2.0, k);
+            Tuple<double, double, double> right = Tuple.Create(outerRad + dx, outerRad - d / 2.0, k);
+            Tuple<double, double, double> m = ListModule.Head(apollonianCircle(top.Item1, top.Item2, k, left.Item1, left.Item2, k, right.Item1, right.Item2, k));
+
+            CircleList inner = ListModule.OfArray(new[] { Tuple.Create(top, steps), Tuple.Create(left, steps), Tuple.Create(right, steps), Tuple.Create(m, steps - 1) });
+            return ListModule.Concat(new[] { inner,
+                easyGap(top.Item1, top.Item2, k, left.Item1, left.Item2, k, m.Item1, m.Item2, m.Item3, steps - 1),
+                easyGap(left.Item1, left.Item2, k, right.Item1, right.Item2, k, m.Item1, m.Item2, m.Item3, steps - 1),
+                easyGap(right.Item1, right.Item2, k, top.Item1, top.Item2, k, m.Item1, m.Item2, m.Item3, steps - 1),
+                easyGap(left.Item1, left.Item2, k, right.Item1, right.Item2, k, outerRad, outerRad, k0, steps - 1),
+                easyGap(right.Item1, right.Item2, k, top.Item1, top.Item2, k, outerRad, outerRad, k0, steps - 1),
+                hardGap(left.Item1, left.Item2, k, top.Item1, top.Item2, k, outerRad, outerRad, k0, steps - 1) });
+        }
+    }
+
     [Serializable]
     internal class CurvatureCombiner : FSharpFunc<DoubleOperation, double>
     {

@@ -127,6 +127,33 @@ public static class SpherePackingInversionFs
     return Operators.op_Append(term, children);
   }
 
+  public class Packer
+  {
+    /// <summary>
+    /// Sets the shared settings, then draws each of the five unit vectors e0..e4 (e0 is the
+    /// enclosing unit sphere, e1..e4 the four equal spheres inside it) and generates the rest of
+    /// its clan by reflecting it through its own index.
+    /// </summary>
+    public static FSharpList<Tuple<Tuple<double, double, double, double>, int>> ApollonianGasket(int steps, double minR, bool cl)
+    {
+      maxGen = steps;
+      minRad = minR;
+      clans = cl;
+      FSharpList<Tuple<Tuple<double, double, double, double>, int>>[] parts = new FSharpList<Tuple<Tuple<double, double, double, double>, int>>[10];
+      for (int k = 0; k < 5; k++)
+      {
+        double a = (k == 0) ? 1.0 : 0.0;
+        double b = (k == 1) ? 1.0 : 0.0;
+        double c = (k == 2) ? 1.0 : 0.0;
+        double d = (k == 3) ? 1.0 : 0.0;
+        double e = (k == 4) ? 1.0 : 0.0;
+        parts[2 * k] = draw(0, k, a, b, c, d, e);
+        parts[2 * k + 1] = generate(1, k, k, a, b, c, d, e);
+      }
+      return ListModule.Concat(parts);
+    }
+  }
+
   [Serializable]
   internal class ChildGenerator : FSharpFunc<int, FSharpList<Tuple<Tuple<double, double, double, double>, int>>>
   {

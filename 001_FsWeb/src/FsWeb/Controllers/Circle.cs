@@ -8,6 +8,13 @@ namespace FsWeb.Controllers {
     /// </summary>
     [Serializable]
     public class Circle {
+        public Circle(double x, double y, double curvature, int level) {
+            X = x;
+            Y = y;
+            Curvature = curvature;
+            Level = level;
+        }
+
         public double X { set; get; }
         public double Y { set; get; }
         public double Curvature { set; get; }

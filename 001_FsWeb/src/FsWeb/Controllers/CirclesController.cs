@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Web.Http;
-using CirclePackingFullFs;
+using static CirclePackingFullFs;
 using Microsoft.FSharp.Collections;
 using Packing.Internal;
 

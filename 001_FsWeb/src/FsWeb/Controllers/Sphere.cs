@@ -8,6 +8,14 @@ namespace FsWeb.Controllers {
     /// </summary>
     [Serializable]
     public class Sphere {
+        public Sphere(double x, double y, double z, double radius, int level) {
+            X = x;
+            Y = y;
+            Z = z;
+            Radius = radius;
+            Level = level;
+        }
+
         public double X { set; get; }
         public double Y { set; get; }
         public double Z { set; get; }

@@ -1,0 +1,1 @@
+<%@ Application Inherits="FsWeb.WebApiApplication" Language="C#" %>
