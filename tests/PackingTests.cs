@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Web.Http;
 using FsWeb;
-using Microsoft.FSharp.Collections;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -67,7 +66,7 @@ public class PackingTests
         var easy = CirclePackingFullFs.easyGap(0, 0, -1, 0.5, 0, 2, -0.5, 0, 2, 3);
         Assert.Equal(new[] { 2, 1, 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0 }, easy.Select(c => c.Item2));
         Assert.Empty(CirclePackingFullFs.easyGap(0, 0, -1, 0.5, 0, 2, -0.5, 0, 2, 0));
-        // The hard gap is unrolled to four levels: no circle gets a negative depth, and past five steps nothing is added.
+        // The hard gap's own chain is unrolled to four circles (a..d): no circle gets a negative depth, and nothing lies past d.
         Assert.Equal(new[] { 0 }, CirclePackingFullFs.hardGap(0.5, 0, 2, -0.5, 0, 2, 0, 0, -1, 1).Select(c => c.Item2));
         Assert.Equal(new[] { 1, 0, 0, 0 }, CirclePackingFullFs.hardGap(0.5, 0, 2, -0.5, 0, 2, 0, 0, -1, 2).Select(c => c.Item2));
         var deep = CirclePackingFullFs.hardGap(0.5, 0, 2, -0.5, 0, 2, 0, 0, -1, 6);
