@@ -25,7 +25,7 @@ namespace Config
   }
 }
 
-public static class SpherePackingInversionFs
+public static partial class SpherePackingInversionFs
 {
   /// <summary>
   /// These properties write shared static settings, so a change affects every later call.
