@@ -24,7 +24,7 @@ public static class CirclePackingFullFs
 
         return ListModule.Map(t,
             FSharpList<DoubleOperation>.Cons(new DoubleSumClosure(),
-            FSharpList<DoubleOperation>.Cons(new DoubleOperationTwoClosure(),
+            FSharpList<DoubleOperation>.Cons(new DoubleDifferenceClosure(),
             FSharpList<DoubleOperation>.Empty)));
     }
 
@@ -46,7 +46,7 @@ public static class CirclePackingFullFs
 
         return ListModule.Map(t,
             FSharpList<ComplexOperation>.Cons(new ComplexSumClosure(),
-            FSharpList<ComplexOperation>.Cons(new ComplexOperationTwoClosure(),
+            FSharpList<ComplexOperation>.Cons(new ComplexDifferenceClosure(),
             FSharpList<ComplexOperation>.Empty)));
     }
 
@@ -83,13 +83,13 @@ public static class CirclePackingFullFs
         Complex B = multComplex(k2, b);
         Complex C = multComplex(k3, c);
 
-        double innerCircle = ListModule.Head(solve(k1, k2, k3));
-        Complex offset = ListModule.Get(solveComplex(A, B, C), 1);
+        double curvature = ListModule.Head(solve(k1, k2, k3));
+        Complex weightedCenter = ListModule.Get(solveComplex(A, B, C), 1);
 
         // Dividing by the curvature turns the weighted centre back into a position.
-        double curvature = 1.0 / innerCircle;
-        Complex posComplex = multComplex(curvature, offset);
-        Tuple<double, double, double> pos = new Tuple<double, double, double>(posComplex.Real, posComplex.Imaginary, innerCircle);
+        double radius = 1.0 / curvature;
+        Complex posComplex = multComplex(radius, weightedCenter);
+        Tuple<double, double, double> pos = new Tuple<double, double, double>(posComplex.Real, posComplex.Imaginary, curvature);
         return pos;
     }
 
@@ -245,9 +245,9 @@ public static class CirclePackingFullFs
     }
 
     [Serializable]
-    internal class DoubleOperationTwoClosure : OptimizedClosures.FSharpFunc<double, double, double>
+    internal class DoubleDifferenceClosure : OptimizedClosures.FSharpFunc<double, double, double>
     {
-        internal DoubleOperationTwoClosure()
+        internal DoubleDifferenceClosure()
         {
         }
 
@@ -296,9 +296,9 @@ public static class CirclePackingFullFs
     }
 
     [Serializable]
-    internal class ComplexOperationTwoClosure : OptimizedClosures.FSharpFunc<Complex, Complex, Complex>
+    internal class ComplexDifferenceClosure : OptimizedClosures.FSharpFunc<Complex, Complex, Complex>
     {
-        internal ComplexOperationTwoClosure()
+        internal ComplexDifferenceClosure()
         {
         }
 
@@ -318,11 +318,11 @@ public static class CirclePackingFullFs
         /// <summary>
         /// cur = 0 (a straight line) gives infinite or NaN coordinates.
         /// </summary>
-        public override Tuple<double, double, double> Invoke(double cur, Complex pos)
+        public override Tuple<double, double, double> Invoke(double cur, Complex weightedCenter)
         {
-            double curve = 1.0 / cur;
-            Complex offset = multComplex(curve, pos);
-            return new Tuple<double, double, double>(offset.Real, offset.Imaginary, cur);
+            double radius = 1.0 / cur;
+            Complex center = multComplex(radius, weightedCenter);
+            return new Tuple<double, double, double>(center.Real, center.Imaginary, cur);
         }
     }
 }
