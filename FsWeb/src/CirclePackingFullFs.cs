@@ -89,8 +89,7 @@ public static class CirclePackingFullFs
         // Dividing by the curvature turns the weighted centre back into a position.
         double radius = 1.0 / curvature;
         Complex posComplex = multComplex(radius, weightedCenter);
-        Tuple<double, double, double> pos = new Tuple<double, double, double>(posComplex.Real, posComplex.Imaginary, curvature);
-        return pos;
+        return new Tuple<double, double, double>(posComplex.Real, posComplex.Imaginary, curvature);
     }
 
     /// <summary>

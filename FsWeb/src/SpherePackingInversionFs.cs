@@ -34,13 +34,8 @@ public static partial class SpherePackingInversionFs
   public static int maxGen { get { return Config.SettingsStore.MaxGenerations; } set { Config.SettingsStore.MaxGenerations = value; } }
   public static bool clans { get { return Config.SettingsStore.UseClans; } set { Config.SettingsStore.UseClans = value; } }
 
-  public static FSharpList<Tuple<Tuple<double, double, double, double>, int>> draw(int generation, int clan, double A, double B, double C, double D, double E)
+  public static FSharpList<Tuple<Tuple<double, double, double, double>, int>> draw(int generation, int clan, double a, double b, double c, double d, double e)
   {
-    double a = A;
-    double b = B;
-    double c = C;
-    double d = D;
-    double e = E;
     double halfSqrt2 = Math.Sqrt(2.0) / 2.0;
     // The centre direction is a fixed linear mix of b..e scaled by sqrt(2)/2 and then multiplied
     // by the radius, so a is used only through w.
@@ -72,13 +67,8 @@ public static partial class SpherePackingInversionFs
     return ListModule.OfArray<Tuple<Tuple<double, double, double, double>, int>>(result);
   }
 
-  public static double generateItem(int item, double itemVal, int i, double A, double B, double C, double D, double E)
+  public static double generateItem(int item, double itemVal, int i, double a, double b, double c, double d, double e)
   {
-    double a = A;
-    double b = B;
-    double c = C;
-    double d = D;
-    double e = E;
     switch (i)
     {
       case 0: if (((item == i))) return -a; else return (a + itemVal);
@@ -89,13 +79,8 @@ public static partial class SpherePackingInversionFs
     }
   }
 
-  public static FSharpList<Tuple<Tuple<double, double, double, double>, int>> generate(int generation, int clan, int i, double A, double B, double C, double D, double E)
+  public static FSharpList<Tuple<Tuple<double, double, double, double>, int>> generate(int generation, int clan, int i, double a, double b, double c, double d, double e)
   {
-    double a = A;
-    double b = B;
-    double c = C;
-    double d = D;
-    double e = E;
     // Entry i is negated and every other entry has the old value at i added to it, which is one
     // inversion step on the five values.
     double v0 = generateItem(0, a, i, a, b, c, d, e);

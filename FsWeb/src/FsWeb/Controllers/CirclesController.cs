@@ -12,7 +12,7 @@ namespace FsWeb.Controllers
     {
         public IEnumerable<Circle> Get(double rad, int steps)
         {
-            return (IEnumerable<Circle>)ListModule.Map<Tuple<Tuple<double, double, double>, int>, Circle>(
+            return ListModule.Map(
                 new CircleFactory.CircleMapper(), Packer.ApollonianGasket(rad, steps));
         }
     }

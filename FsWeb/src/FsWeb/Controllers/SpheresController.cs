@@ -11,7 +11,7 @@ namespace FsWeb.Controllers
     {
         public IEnumerable<Sphere> Get(double rad, int steps)
         {
-            return (IEnumerable<Sphere>)ListModule.Map<Tuple<Tuple<double, double, double, double>, int>, Sphere>(
+            return ListModule.Map(
                 new SphereFactory.SphereMapper(rad), SpherePackingInversionFs.Packer.ApollonianGasket(steps, 0.01, false));
         }
     }
