@@ -12,7 +12,7 @@ namespace FsWeb.Controllers
         public IEnumerable<Sphere> Get(double rad, int steps)
         {
             return ListModule.Map(
-                new SphereFactory.SphereMapper(rad), SpherePackingInversionFs.Packer.ApollonianGasket(steps, 0.01, false));
+                new SphereFactory.SphereMapper(rad), SpherePackingInversionFs.Packer.ApollonianGasket(steps, PackingDefaults.DefaultMinRad, PackingDefaults.DefaultClans));
         }
     }
 }
