@@ -52,24 +52,22 @@ public static partial class SpherePackingInversionFs
         double num3 = generateItem(2, C, i, A, B, C, D, E);
         double num4 = generateItem(3, D, i, A, B, C, D, E);
         double num5 = generateItem(4, E, i, A, B, C, D, E);
-        bool flag1 = i == 0 && (num2 < num1 || num3 < num1 || num4 < num1 || num5 < num1);
-        bool flag1_1 = flag1 || i == 1 && (num1 <= num2 || num3 < num2 || num4 < num2 || num5 < num2);
-        bool flag1_1_1 = flag1_1 || i == 2 && (num1 <= num3 || num2 <= num3 || num4 < num3 || num5 < num3);
-        bool flag2 = flag1_1_1 || i == 3 && (num1 <= num4 || num2 <= num4 || num3 <= num4 || num5 < num4);
-        bool flag3 = flag2 || i == 4 && (num1 <= num5 || num2 <= num5 || num3 <= num5 || num4 <= num5);
-        if (flag3)
-            return (FSharpList<Tuple<Tuple<double, double, double, double>, int>>)ListModule.Empty<Tuple<Tuple<double, double, double, double>, int>>();
+        bool skip0 = i == 0 && (num2 < num1 || num3 < num1 || num4 < num1 || num5 < num1);
+        bool skip1 = skip0 || i == 1 && (num1 <= num2 || num3 < num2 || num4 < num2 || num5 < num2);
+        bool skip2 = skip1 || i == 2 && (num1 <= num3 || num2 <= num3 || num4 < num3 || num5 < num3);
+        bool skip3 = skip2 || i == 3 && (num1 <= num4 || num2 <= num4 || num3 <= num4 || num5 < num4);
+        bool skip4 = skip3 || i == 4 && (num1 <= num5 || num2 <= num5 || num3 <= num5 || num4 <= num5);
+        if (skip4)
+            return ListModule.Empty<Tuple<Tuple<double, double, double, double>, int>>();
         FSharpList<Tuple<Tuple<double, double, double, double>, int>> list1 = draw(generation, clan, num1, num2, num3, num4, num5);
-        FSharpList<Tuple<Tuple<double, double, double, double>, int>> list2 = (FSharpList<Tuple<Tuple<double, double, double, double>, int>>)ListModule.Empty<Tuple<Tuple<double, double, double, double>, int>>();
-        if (list1.Equals(list2, LanguagePrimitives.GenericEqualityComparer))
-            return (FSharpList<Tuple<Tuple<double, double, double, double>, int>>)ListModule.Empty<Tuple<Tuple<double, double, double, double>, int>>();
-        FSharpList<Tuple<Tuple<double, double, double, double>, int>> list3 = list1;
+        if (list1.IsEmpty)
+            return ListModule.Empty<Tuple<Tuple<double, double, double, double>, int>>();
         FSharpList<Tuple<Tuple<double, double, double, double>, int>> tail;
         if (generation < maxGen)
-            tail = ListModule.Concat<Tuple<Tuple<double, double, double, double>, int>>((IEnumerable<FSharpList<Tuple<Tuple<double, double, double, double>, int>>>)ListModule.Map<int, FSharpList<Tuple<Tuple<double, double, double, double>, int>>>((FSharpFunc<int, FSharpList<Tuple<Tuple<double, double, double, double>, int>>>)new ChildGenerator(generation, clan, i, num1, num2, num3, num4, num5), SeqModule.ToList<int>((IEnumerable<int>)Operators.CreateSequence<int>((IEnumerable<int>)Operators.OperatorIntrinsics.RangeInt32(0, 1, 4)))));
+            tail = ListModule.Concat(ListModule.Map(new ChildGenerator(generation, clan, i, num1, num2, num3, num4, num5), SeqModule.ToList(Operators.CreateSequence(Operators.OperatorIntrinsics.RangeInt32(0, 1, 4)))));
         else
-            tail = (FSharpList<Tuple<Tuple<double, double, double, double>, int>>)ListModule.Empty<Tuple<Tuple<double, double, double, double>, int>>();
-        return Operators.op_Append<Tuple<Tuple<double, double, double, double>, int>>(list3, tail);
+            tail = ListModule.Empty<Tuple<Tuple<double, double, double, double>, int>>();
+        return Operators.op_Append(list1, tail);
     }
 
     internal class ChildGenerator : FSharpFunc<int, FSharpList<Tuple<Tuple<double, double, double, double>, int>>>
@@ -99,7 +97,7 @@ public static partial class SpherePackingInversionFs
         {
             if (j != SkipIndex)
                 return generate(generation + 1, clan, j, CoefficientA, CoefficientB, CoefficientC, CoefficientD, CoefficientE);
-            return (FSharpList<Tuple<Tuple<double, double, double, double>, int>>)ListModule.Empty<Tuple<Tuple<double, double, double, double>, int>>();
+            return ListModule.Empty<Tuple<Tuple<double, double, double, double>, int>>();
         }
     }
 }
