@@ -63,8 +63,7 @@ public static partial class SpherePackingInversionFs
     // generation 0 is tagged 1.
     if (clans) group = clan; else group = (generation + 1);
     if (stop) return FSharpList<Tuple<Tuple<double, double, double, double>, int>>.Empty;
-    Tuple<Tuple<double, double, double, double>, int>[] result = new Tuple<Tuple<double, double, double, double>, int>[] {new Tuple<Tuple<double, double, double, double>, int>(new Tuple<double, double, double, double>(cx, cy, cz, radius), group)};
-    return ListModule.OfArray<Tuple<Tuple<double, double, double, double>, int>>(result);
+    return ListModule.OfArray(new[] { Tuple.Create(Tuple.Create(cx, cy, cz, radius), group) });
   }
 
   public static double generateItem(int item, double itemVal, int i, double a, double b, double c, double d, double e)
